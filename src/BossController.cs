@@ -75,7 +75,7 @@ public class BossController : MonoBehaviour
     }
 
     /// <summary>
-    /// Picks the first phase whose threshold is at or above the health fraction, so phases must be
+    /// Picks the last phase whose threshold is at or above the health fraction, so phases must be
     /// listed from high to low; e.g. thresholds 1, 0.5, 0.2 at health 0.4 select index 1.
     /// </summary>
     private void EvaluatePhase(float healthPercent)
@@ -87,13 +87,12 @@ public class BossController : MonoBehaviour
         {
             if (healthPercent <= phases[i].maxHealthPercent)
             {
-                newIndex = i;
-                break; // first phase whose upper bound is >= health percent
+                newIndex = i; // the last phase whose upper bound is >= health percent
             }
         }
-        // Health below every threshold falls into the last phase rather than leaving no phase
+        // Health above every threshold falls into the last phase rather than leaving no phase
         // active.
-        if (newIndex == -1) newIndex = phases.Length - 1; // fallback to last for 0 or negative
+        if (newIndex == -1) newIndex = phases.Length - 1; // fallback to last
         // Phases are only switched on a change, so repeated hits within one phase don't reset
         // attack timers.
         if (newIndex != activePhaseIndex)

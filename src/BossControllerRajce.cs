@@ -84,7 +84,8 @@ public class BossControllerRajce : MonoBehaviour
     {
         StopAttackLoop();
         bossBeaten = true;
-        Destroy(gameObject);
+        // Hidden rather than destroyed, so the Player's gate check still finds the beaten boss.
+        spriteRenderer.enabled = false;
     }
 
     private IEnumerator AttackLoop()

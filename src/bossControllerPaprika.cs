@@ -105,7 +105,6 @@ public class bossControllerPaprika : MonoBehaviour
             if (healthPercent <= phases[i].maxHealthPercent)
             {
                 newIndex = i;
-                break;
             }
         }
         if (newIndex == -1) newIndex = phases.Length - 1;
