@@ -46,7 +46,9 @@ public static class Level
                 var rolling = boss.AddComponent<RollingAttack>();
                 rolling.player = player.transform;
                 rolling.rollSprites = Sprites("roll", 4);
-                var controller = Controller<BossController>(boss);
+                var controller = boss.AddComponent<BossController>();
+                controller.bossHealth = boss.GetComponent<BossHealth>();
+                controller.spriteRenderer = boss.GetComponent<SpriteRenderer>();
                 controller.phases = new[]
                 {
                     new BossController.BossPhase { name = "Volley", maxHealthPercent = 1f, attacks = new BossAttack[] { volley } },
@@ -64,7 +66,11 @@ public static class Level
                 boss.AddComponent<ProjectileVolley>().projectilePrefab = projectile;
                 boss.AddComponent<BeamsAttack>().beamPrefab = projectile;
                 // Added after its attacks, so the controller's Reset makes its default phase of them all.
-                Controller<bossControllerPaprika>(boss).player = player;
+                var controller = boss.AddComponent<bossControllerPaprika>();
+                controller.bossHealth = boss.GetComponent<BossHealth>();
+                controller.spriteRenderer = boss.GetComponent<SpriteRenderer>();
+                // Set as a designer would, so the attacks are handed the player when the phase starts at spawn.
+                controller.player = player;
                 spawner.bossPrefab = boss;
                 player.bossSpawnerPaprika = spawner;
                 Zone("boss_spawn_trigger_paprika", 10f, 0f);
@@ -74,7 +80,9 @@ public static class Level
             {
                 GameObject boss = Boss(new GameObject("Rajce_Boss"));
                 boss.transform.position = new Vector3(-29f, 23f, 0f);
-                Controller<BossControllerRajce>(boss);
+                var controller = boss.AddComponent<BossControllerRajce>();
+                controller.bossHealth = boss.GetComponent<BossHealth>();
+                controller.spriteRenderer = boss.GetComponent<SpriteRenderer>();
                 GameObject minion = Scene.Prefab("Rajce");
                 minion.tag = "Rajce";
                 minion.AddComponent<SpriteRenderer>();
@@ -105,15 +113,6 @@ public static class Level
         boss.AddComponent<SpriteRenderer>();
         boss.AddComponent<Collider2D>().radius = 0.75f;
         return boss;
-    }
-
-    static T Controller<T>(GameObject boss) where T : MonoBehaviour
-    {
-        T controller = boss.AddComponent<T>();
-        // The controllers name these fields alike but share no type, so they are set by name.
-        typeof(T).GetField("bossHealth").SetValue(controller, boss.GetComponent<BossHealth>());
-        typeof(T).GetField("spriteRenderer").SetValue(controller, boss.GetComponent<SpriteRenderer>());
-        return controller;
     }
 
     static GameObject Zone(string name, float x, float y)
