@@ -69,8 +69,6 @@ public static class Level
                 var controller = boss.AddComponent<bossControllerPaprika>();
                 controller.bossHealth = boss.GetComponent<BossHealth>();
                 controller.spriteRenderer = boss.GetComponent<SpriteRenderer>();
-                // Set as a designer would, so the attacks are handed the player when the phase starts at spawn.
-                controller.player = player;
                 spawner.bossPrefab = boss;
                 player.bossSpawnerPaprika = spawner;
                 Zone("boss_spawn_trigger_paprika", 10f, 0f);

@@ -16,9 +16,9 @@ public class BeamsAttack : BossAttack
 
     protected override IEnumerator Perform()
     {
-        Vector3 spawn = spawnPoint != null ? spawnPoint.transform.position : transform.position;
         for (int i = 0; i < beamsPerAttack; i++)
         {
+            Vector3 spawn = spawnPoint != null ? spawnPoint.transform.position : transform.position;
             if (beamPrefab != null && player != null)
             {
                 // Aim is taken from the spawn point, not the boss, so each beam heads straight at
@@ -42,9 +42,8 @@ public class BeamsAttack : BossAttack
                     Destroy(go, beamLifetime);
                 }
             }
+            // Beams of one attack follow each other attackInterval apart, each aimed anew.
+            yield return new UnityEngine.WaitForSeconds(attackInterval);
         }
-        // All beams of one attack spawn in the same frame; the wait only delays the coroutine's
-        // end, since BossAttack restarts on its own cooldown timer.
-        yield return new UnityEngine.WaitForSeconds(attackInterval);
     }
 }

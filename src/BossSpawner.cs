@@ -4,11 +4,7 @@ using System.Collections;
 public class BossSpawner : MonoBehaviour
 {
     [Tooltip("Prefab containing BossController + BossHealth + attacks")] public GameObject bossPrefab;
-    /// <summary>
-    /// Private despite the tooltip, so it can't be set in the Inspector; every spawn lands at (0,
-    /// 7, 0).
-    /// </summary>
-    [Tooltip("Where the boss should appear")] private Vector3 spawnPoint = new Vector3(0, 7f, 0);
+    [Tooltip("Where the boss should appear")] public Vector3 spawnPoint = new Vector3(0, 7f, 0);
     public bool spawnOnStart = false;
     public float spawnDelay = 0f;
 
@@ -24,7 +20,6 @@ public class BossSpawner : MonoBehaviour
 
     public void SpawnNow()
     {
-        // Guards only SpawnNow; SpawnRoutine calls Spawn directly and can create a second boss.
         if (spawnedBoss != null) return; // already spawned
         Spawn();
     }
@@ -33,7 +28,7 @@ public class BossSpawner : MonoBehaviour
     {
         // A delay of 0 still waits until the next frame.
         yield return new WaitForSeconds(delay);
-        Spawn();
+        SpawnNow();
     }
 
     private GameObject Spawn()

@@ -11,6 +11,7 @@ public class Player : MonoBehaviour
     public BossSpawner bossSpawnerPaprika;          // assign in inspector
     private bool bossTriggered = false;
     private bool bossTriggeredRajce = false;
+    private bool bossTriggeredPaprika = false;
 
     public GameObject bossRajce;
 
@@ -329,7 +330,7 @@ public class Player : MonoBehaviour
         }
         else if (other.name == "boss_spawn_trigger_paprika")
         {
-            if (bossTriggered) return;
+            if (bossTriggeredPaprika) return;
 
             if (bossSpawnerPaprika == null)
             {
@@ -340,7 +341,7 @@ public class Player : MonoBehaviour
             if (bossSpawnerPaprika != null)
             {
                 bossSpawnerPaprika.SpawnNow();
-                bossTriggered = true;
+                bossTriggeredPaprika = true;
             }
             else
             {

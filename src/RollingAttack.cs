@@ -18,6 +18,7 @@ public class RollingAttack : BossAttack
         Vector3 startPosition = transform.position;
         // Throws if player is unassigned; the target is fixed at roll start.
         Vector3 targetPosition = player.position; // Example target
+        Sprite defaultSprite = rollSprites.Length > 0 ? GetComponent<SpriteRenderer>().sprite : null;
 
         float elapsed = 0f;
         // rollSpeed is not read; travel time depends only on rollDuration.
@@ -41,7 +42,7 @@ public class RollingAttack : BossAttack
         // Reset sprite to default after roll
         if (rollSprites.Length > 0)
         {
-            GetComponent<SpriteRenderer>().sprite = rollSprites[0];
+            GetComponent<SpriteRenderer>().sprite = defaultSprite;
         }
     }
 }

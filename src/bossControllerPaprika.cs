@@ -41,6 +41,10 @@ public class bossControllerPaprika : MonoBehaviour
                 new BossPhase { name = "Default", maxHealthPercent = 1f, attacks = GetComponentsInChildren<BossAttack>(true) }
             };
         }
+        // OnEnable ran before the player was found and before a default phase existed, so the
+        // phase is entered again here, handing its attacks the player.
+        SetPhase(-1);
+        if (bossHealth != null) EvaluatePhase(bossHealth.HealthPercent);
     }
 
     void Reset()

@@ -21,23 +21,29 @@ public class AttackTests : GameTest
         boss.GetComponent<BossHealth>().TakeDamage(50);
         Scene.Play(35);
         float before = Vector3.Distance(boss.transform.position, player.transform.position);
-        Scene.Play(1);
-        var beams = Scene.Live().Where(o => o.GetComponent<Projectile>()?.sourceAttack is BeamsAttack).ToList();
-        Assert.Equal(3, beams.Count);
-        foreach (var beam in beams)
-        {
-            Vector3 aim = (player.transform.position - beam.transform.position).normalized * 5f;
-            Assert.Equal(aim.x, beam.GetComponent<Rigidbody2D>().linearVelocity.x, 2);
-            Assert.Equal(aim.y, beam.GetComponent<Rigidbody2D>().linearVelocity.y, 2);
-        }
-
         var sprites = new HashSet<Sprite>();
-        for (int i = 0; i < 120; i++)
+        var beams = new List<GameObject>();
+        var fired = new List<int>();
+        var from = new List<Vector3>();
+        for (int i = 0; i < 121; i++)
         {
             Scene.Play(1);
             sprites.Add(boss.GetComponent<SpriteRenderer>().sprite);
-            if (i == 59) Assert.Equal(before / 2f, Vector3.Distance(boss.transform.position, player.transform.position), 2);
+            if (i == 60) Assert.Equal(before / 2f, Vector3.Distance(boss.transform.position, player.transform.position), 2);
+            foreach (var beam in Scene.Live().Where(o => o.GetComponent<Projectile>()?.sourceAttack is BeamsAttack).Except(beams).ToList())
+            {
+                // Each beam leaves from where the rolling boss is now, aimed at the player.
+                Assert.InRange(Vector3.Distance(boss.transform.position, beam.transform.position), 0f, 0.2f);
+                Vector3 aim = (player.transform.position - beam.transform.position).normalized * 5f;
+                Assert.Equal(aim.x, beam.GetComponent<Rigidbody2D>().linearVelocity.x, 2);
+                Assert.Equal(aim.y, beam.GetComponent<Rigidbody2D>().linearVelocity.y, 2);
+                beams.Add(beam);
+                fired.Add(i);
+                from.Add(beam.transform.position);
+            }
         }
+        Assert.Equal(new[] { 0, 60, 120 }, fired);
+        Assert.True(Vector3.Distance(from[0], from[1]) > 1f);
         Assert.Equal(4, sprites.Count);
         Assert.InRange(Vector3.Distance(boss.transform.position, player.transform.position), 0f, 0.1f);
     }

@@ -13,6 +13,7 @@ public class BossTests : GameTest
         onStart.bossPrefab = Scene.Prefab("Minion");
         onStart.spawnOnStart = true;
         onStart.spawnDelay = 0.5f;
+        onStart.spawnPoint = new Vector3(3f, -2f, 0f);
         new GameObject("Empty").AddComponent<BossSpawner>();
         Scene.Play(1);
         spawner.SpawnNow();
@@ -29,7 +30,7 @@ public class BossTests : GameTest
         Scene.Play(27);
         Assert.Null(GameObject.Find("Minion(Clone)"));
         Scene.Play(2);
-        Assert.NotNull(GameObject.Find("Minion(Clone)"));
+        Assert.Equal(new Vector3(3f, -2f, 0f), GameObject.Find("Minion(Clone)").transform.position);
 
         GameObject.Find("Empty").GetComponent<BossSpawner>().SpawnNow();
         Assert.Contains("Warning: BossSpawner: bossPrefab is null", log.ToString());
@@ -81,7 +82,7 @@ public class BossTests : GameTest
         Assert.Equal(1, Shots<ProjectileVolley>());
         Assert.Equal(0, Shots<BeamsAttack>());
         Scene.Play(3);
-        Assert.Equal(3, Shots<BeamsAttack>());
+        Assert.Equal(1, Shots<BeamsAttack>());
         Assert.Equal(1, Shots<ProjectileVolley>());
 
         health.TakeDamage(50);
@@ -90,9 +91,15 @@ public class BossTests : GameTest
     }
 
     [Fact]
-    public void PaprikaWithoutPhasesUsesAllItsAttacksAndHandsThemItsTargets()
+    public void PaprikaFindsThePlayerAndWithoutPhasesUsesAllItsAttacksAndHandsThemItsTargets()
     {
         Player player = Level.Build("paprika");
+        Scene.Play(1);
+        player.bossSpawnerPaprika.SpawnNow();
+        Scene.Play(40);
+        Assert.Equal(1, Shots<BeamsAttack>());
+
+        player = Level.Build("paprika");
         GameObject prefab = player.bossSpawnerPaprika.bossPrefab;
         prefab.GetComponent<bossControllerPaprika>().phases = new bossControllerPaprika.BossPhase[0];
         var muzzle = new GameObject("Muzzle");
@@ -107,7 +114,6 @@ public class BossTests : GameTest
         player.bossSpawnerPaprika.SpawnNow();
         GameObject boss = GameObject.Find("Paprika(Clone)");
         Scene.Play(1);
-        boss.GetComponent<BossHealth>().TakeDamage(10);
 
         BossAttack[] attacks = boss.components.OfType<BossAttack>().ToArray();
         Assert.Equal(attacks, Assert.Single(boss.GetComponent<bossControllerPaprika>().phases).attacks);
@@ -119,9 +125,10 @@ public class BossTests : GameTest
         Assert.Same(boss.transform, volleys[0].spawnPoint);
         Assert.Same(ownMuzzle, volleys[1].spawnPoint);
         Scene.Play(40);
-        Assert.Equal(6, Shots<BeamsAttack>());
+        // The default phase starts at spawn, with no hit first; each beams attack has fired its first beam.
+        Assert.Equal(2, Shots<BeamsAttack>());
 
-        boss.GetComponent<BossHealth>().TakeDamage(90);
+        boss.GetComponent<BossHealth>().TakeDamage(100);
         Scene.Play(1);
         Assert.Null(GameObject.Find("Paprika(Clone)"));
     }

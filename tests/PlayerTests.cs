@@ -119,6 +119,18 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
+    public void ThePaprikaZoneOnTheWayDoesNotKeepTheFinalBossFromSpawning()
+    {
+        Player player = Level.Build("final");
+        player.bossSpawnerPaprika = new GameObject("Paprika Spawner").AddComponent<BossSpawner>();
+        player.bossSpawnerPaprika.bossPrefab = Scene.Prefab("Paprika");
+        Place(new GameObject("boss_spawn_trigger_paprika"), 5f, 0f);
+        Hold(120, KeyCode.D);
+        Assert.NotNull(GameObject.Find("Paprika(Clone)"));
+        Assert.NotNull(GameObject.Find("FinalBoss(Clone)"));
+    }
+
+    [Fact]
     public void AnUnsetSpawnerFallsBackToTheTaggedOneElseWarns()
     {
         Level.Build("final").bossSpawner = null;
