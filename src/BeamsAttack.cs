@@ -43,7 +43,7 @@ public class BeamsAttack : BossAttack
                 }
             }
             // Beams of one attack follow each other attackInterval apart, each aimed anew.
-            yield return new UnityEngine.WaitForSeconds(attackInterval);
+            yield return new WaitForSeconds(attackInterval);
         }
     }
 }

@@ -38,8 +38,7 @@ public class BossSpawner : MonoBehaviour
             Debug.LogWarning("BossSpawner: bossPrefab is null");
             return null;
         }
-        Vector3 pos = spawnPoint;
-        spawnedBoss = Instantiate(bossPrefab, pos, Quaternion.identity);
+        spawnedBoss = Instantiate(bossPrefab, spawnPoint, Quaternion.identity);
         return spawnedBoss;
     }
 }
