@@ -140,12 +140,12 @@ public class BossControllerRajce : MonoBehaviour
 
         // Provide a brief return trip to origin (visual only)
         float returnDuration = Mathf.Max(0.2f, rollDuration * 0.35f);
-        float er = 0f;
+        float returnElapsed = 0f;
         Vector3 from = transform.position;
-        while (er < returnDuration)
+        while (returnElapsed < returnDuration)
         {
-            transform.position = Vector3.Lerp(from, spawnPosition, er / returnDuration);
-            er += Time.deltaTime;
+            transform.position = Vector3.Lerp(from, spawnPosition, returnElapsed / returnDuration);
+            returnElapsed += Time.deltaTime;
             yield return null;
         }
 
